@@ -10,7 +10,9 @@ public class achievments : ScriptableObject
     public bool firstStart;
     private void ForceSerialization()
     {
-
+#if UNITY_EDITOR
+        UnityEditor.EditorUtility.SetDirty(this);
+#endif
     }
     public void change(bool b)
     {
