@@ -75,7 +75,7 @@ public class Host
 
     /// <summary>Whether the player is to answer: the menu before Play, a paused game, or a card at rest.</summary>
     public bool Awaiting() =>
-        !Application.quitCalled && SceneManager.requested == null &&
+        SceneManager.requested == null &&
         (scene == 0 ? !menu.fade.GetComponent<Animator>().GetBool("Fade")
         : scene == 1 && (manager.Pause.activeSelf || !manager.MessageAppear && manager.Message.transform.localPosition.y <= 310
             && manager.Message.transform.GetChild(1).GetComponent<Button>().interactable));
