@@ -80,6 +80,9 @@ public class Host
         : scene == 1 && (manager.Pause.activeSelf || !manager.MessageAppear && manager.Message.transform.localPosition.y <= 310
             && manager.Message.transform.GetChild(1).GetComponent<Button>().interactable));
 
+    /// <summary>The text that the Message's child shows: 0 the card, 1 and 2 the answers.</summary>
+    public string Shown(int child) => manager.Message.transform.GetChild(child).GetComponentInChildren<TextMeshProUGUI>().text;
+
     /// <summary>Runs frames until the player is to answer or the program is told to quit.</summary>
     public void Settle()
     {

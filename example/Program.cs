@@ -1,5 +1,4 @@
 using System;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,10 +11,9 @@ while (true)
     if (Application.quitCalled) break;
     var m = host.manager;
     bool paused = m != null && m.Pause.activeSelf;
-    string Text(int child) => m.Message.transform.GetChild(child).GetComponentInChildren<TextMeshProUGUI>().text;
     float Rating(GameObject slider) => slider.GetComponent<Slider>().value;
     Console.WriteLine(m == null ? "play | quit" : paused ? "paused: continue | exit | esc"
-        : $"\n{Text(0)}\n  1: {Text(1)}\n  2: {Text(2)}\nmilitary {Rating(m.Mil)} | public opinion {Rating(m.Ppl)}"
+        : $"\n{host.Shown(0)}\n  1: {host.Shown(1)}\n  2: {host.Shown(2)}\nmilitary {Rating(m.Mil)} | public opinion {Rating(m.Ppl)}"
           + $" | economy {Rating(m.Eco)} | international opinion {Rating(m.Inter)}\n1 | 2 | esc");
     var line = Console.ReadLine();
     if (line == null) break;

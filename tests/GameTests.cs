@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -37,8 +36,6 @@ public class GameTests
 
     static ChoicesManager Play(Choice first, params int[] ratings) => Game(new Dictionary<int, Choice> { [0] = first }, ratings).manager;
 
-    static string Shown(ChoicesManager m, int child) => m.Message.transform.GetChild(child).GetComponentInChildren<TextMeshProUGUI>().text;
-
     [Fact]
     public void MenuPlayStartsAGameMarkedAsFirstBoot()
     {
@@ -71,7 +68,7 @@ public class GameTests
             [1] = new Choice { text = "c1", person = 2 },
         });
         var m = host.manager;
-        Assert.Equal(("c0", "a", "b"), (Shown(m, 0), Shown(m, 1), Shown(m, 2)));
+        Assert.Equal(("c0", "a", "b"), (host.Shown(0), host.Shown(1), host.Shown(2)));
         host.buttons.OnClickChoice1();
         Assert.Equal(new[] { 51, 52, 53, 54 }, new[] { m.militaryPower, m.publicOpinion, m.economicPower, m.internationalOpinion });
         Assert.Equal(new[] { 51f, 52, 53, 54 }, new[] { m.Mil, m.Ppl, m.Eco, m.Inter }.Select(s => s.GetComponent<Slider>().value));
@@ -80,7 +77,7 @@ public class GameTests
         host.Settle();
         var character = m.animatables[1].GetComponent<Animator>();
         Assert.True(character.GetBool("Move"));
-        Assert.Equal(("c1", 1), (Shown(m, 0), m.selected));
+        Assert.Equal(("c1", 1), (host.Shown(0), m.selected));
         host.buttons.OnClickChoice2();
         host.Settle();
         Assert.False(character.GetBool("Move") || character.GetBool("Return"));
@@ -101,7 +98,7 @@ public class GameTests
         host.buttons.OnClickChoice1();
         host.Settle();
         var mob = m.mob.GetComponent<AudioSource>();
-        Assert.Equal("end", Shown(m, 0));
+        Assert.Equal("end", host.Shown(0));
         Assert.True(mob.isPlaying && mob.loop && mob.clip.name == "outside");
         host.buttons.OnClickChoice1();
         host.Settle();
