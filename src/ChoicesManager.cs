@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
-using Task = System.Threading.Tasks.Task;
-using System.Runtime;
 using TMPro;
 
 [System.Serializable]
@@ -263,7 +260,7 @@ public class ChoicesManager : MonoBehaviour
         }
         audioSource = GetComponent<AudioSource>();
         animPop = achievPop.GetComponent<Animator>();
-        imgPop = (achievPop.transform.GetChild(0).GetComponent<Image>());
+        imgPop = achievPop.transform.GetChild(0).GetComponent<Image>();
     }
 
 
