@@ -121,7 +121,7 @@ public class ChoicesManager : MonoBehaviour
 
     public bool start;
 
-    private bool fostSelPers;
+    private bool characterShown;
     private bool bargain;
     private bool dictator;
     private bool president;
@@ -164,7 +164,7 @@ public class ChoicesManager : MonoBehaviour
         {
             return;
         }
-        fostSelPers = false;
+        characterShown = false;
         // Refills the pile from Shuffle when it is empty; if Shuffle is empty too, currDeck[0]
         // will throw.
         if (currDeck.Count == 0) {
@@ -175,7 +175,7 @@ public class ChoicesManager : MonoBehaviour
         {
             // person is 1-based, so 0 means no character and person N uses animatables[N-1].
             animatables[Library[selected].person - 1].GetComponent<Animator>().SetBool("Move", true);
-            fostSelPers = true;
+            characterShown = true;
         }
         else
         {
@@ -295,7 +295,7 @@ public class ChoicesManager : MonoBehaviour
                 MessageDisappear = false;
                 // When a character was shown, its animation event calls initAnimation through
                 // PandaStart.deSelect instead.
-                if (fostSelPers == false)
+                if (characterShown == false)
                 {
                     initAnimation();
                 }
