@@ -210,17 +210,17 @@ public class ChoicesManager : MonoBehaviour
         // first pass.
         if (economicPower >= 70 && (turn - Library[24].TurnsCD) >= Library[24].LastTurn)
         {
-            ShuffleShuffle(24);
+            ShuffleIn(24);
             Library[24].LastTurn = turn;
         }
         if ((turn - Library[28].TurnsCD) >= Library[28].LastTurn)
         {
-            ShuffleShuffle(28);
+            ShuffleIn(28);
             Library[28].LastTurn = turn;
         }
         if (economicPower >= 45 && militaryPower >= 45 && (turn - Library[30].TurnsCD) >= Library[30].LastTurn)
         {
-            ShuffleShuffle(30);
+            ShuffleIn(30);
             Library[30].LastTurn = turn;
         }
         if(Library[selected].person!=0)
@@ -237,7 +237,7 @@ public class ChoicesManager : MonoBehaviour
         }
     }
 
-    void ShuffleShuffle(int nr)
+    void ShuffleIn(int nr)
     {
         // The upper bound of Random.Range is exclusive for ints, so Count+1 allows inserting at
         // the very end.
@@ -565,7 +565,7 @@ public class ChoicesManager : MonoBehaviour
         }
         foreach (int a in Library[selected].additions1)
         {
-            ShuffleShuffle(a);
+            ShuffleIn(a);
         }
         refresh();
     }
@@ -594,7 +594,7 @@ public class ChoicesManager : MonoBehaviour
         }
         foreach (int a in Library[selected].additions2)
         {
-            ShuffleShuffle(a);
+            ShuffleIn(a);
         }
         refresh();
     }
@@ -606,7 +606,7 @@ public class ChoicesManager : MonoBehaviour
         turn += 1;
         if (turn == 4)
         {
-            ShuffleShuffle(18);
+            ShuffleIn(18);
         }
         // Adds the pending cards in order to the end of the pile.
         while (Shuffle.Count!=0)
