@@ -95,7 +95,7 @@ public class ChoicesManager : MonoBehaviour
 
     /// <summary>
     /// currDeck is the draw pile read from the front; Shuffle collects cards that only join
-    /// currDeck at the next ReShuffe.
+    /// currDeck at the next ReShuffle.
     /// </summary>
     public List<int> currDeck = new List<int>();
     public List<int> Shuffle = new List<int>();
@@ -168,7 +168,7 @@ public class ChoicesManager : MonoBehaviour
         // Refills the pile from Shuffle when it is empty; if Shuffle is empty too, currDeck[0]
         // will throw.
         if (currDeck.Count == 0) {
-        ReShuffe();
+        ReShuffle();
         }
         selected = currDeck[0];
         if (Library[selected].person!=0)
@@ -599,7 +599,7 @@ public class ChoicesManager : MonoBehaviour
         refresh();
     }
 
-    public void ReShuffe()
+    public void ReShuffle()
     {
         // turn counts refills of the draw pile, not individual cards; the card cooldowns use this
         // count.

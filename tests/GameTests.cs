@@ -82,7 +82,7 @@ public class GameTests
         host.Settle();
         Assert.False(character.GetBool("Move") || character.GetBool("Return"));
         Assert.NotEqual(1, m.selected);
-        // Cards 28 and 30, queued by each answer, joined the pile at the ReShuffe; one of the four is dealt, once.
+        // Cards 28 and 30, queued by each answer, joined the pile at the ReShuffle; one of the four is dealt, once.
         Assert.Equal(3, m.currDeck.Count);
     }
 
@@ -195,7 +195,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SpecialsOfBothAnswersAndAdditionsWaitingForTheNextReShuffe()
+    public void SpecialsOfBothAnswersAndAdditionsWaitingForTheNextReShuffle()
     {
         var m = Play(new Choice { special1 = 1, special2 = 1, additions1 = { 7 } });
         m.Library[3].militaryChange1 = 2;
@@ -204,7 +204,7 @@ public class GameTests
         Assert.Equal((12, 10, 0), (m.Library[3].militaryChange1, m.Library[4].militaryChange1, m.Library[4].militaryChange2));
         Assert.Equal(new[] { 7 }, m.Shuffle);
         Assert.DoesNotContain(7, m.currDeck);
-        m.ReShuffe();
+        m.ReShuffle();
         Assert.Equal((0, 7), (m.Shuffle.Count, m.currDeck.Last()));
 
         m.Library[0] = new Choice { special1 = 5 };
@@ -245,23 +245,23 @@ public class GameTests
     }
 
     [Fact]
-    public void ReShuffeCountsTurnsAndCooldownCardsJoinOncePerTurnsCD()
+    public void ReShuffleCountsTurnsAndCooldownCardsJoinOncePerTurnsCD()
     {
         var m = Play(new Choice(), 45, 50, 70, 50);
         foreach (int c in new[] { 24, 28, 30 }) m.Library[c].TurnsCD = 2;
         m.RemoveMessage();
         m.RemoveMessage();
         Assert.Equal(new[] { 24, 28, 30 }, m.Shuffle.OrderBy(c => c));
-        m.ReShuffe();
+        m.ReShuffle();
         m.RemoveMessage();
         Assert.Empty(m.Shuffle);
-        m.ReShuffe();
+        m.ReShuffle();
         (m.economicPower, m.militaryPower) = (69, 44);
         m.RemoveMessage();
         Assert.Equal(new[] { 28 }, m.Shuffle);
-        m.ReShuffe();
+        m.ReShuffle();
         Assert.DoesNotContain(18, m.currDeck);
-        m.ReShuffe();
+        m.ReShuffle();
         Assert.Equal((4, 18), (m.turn, m.currDeck.Last()));
     }
 
